@@ -1,0 +1,1 @@
+<%@ Application Inherits="LMSWebApplication.MvcApplication" Language="C#" %>
