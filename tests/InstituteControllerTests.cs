@@ -1,6 +1,8 @@
 using LMSWebApplication.Controllers;
 using LMSWebApplication.Models.DB;
+using LMSWebApplication.ViewModels.Institute;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Security.Principal;
 using System.Web;
@@ -26,6 +28,11 @@ namespace LMSWebApplication.Tests
             return new tblinstitute { InstituteName = name, InstituteBranch = "North", InstituteEmail = "office@school.org", District = "Kandy" };
         }
 
+        static StudentVM Student(string name, int classId)
+        {
+            return new StudentVM { student = new tblstudent { StudentName = name, Class_Id = classId, Grade_Id = classId } };
+        }
+
         [Fact]
         public void CreateInstituteSavesOnceForTheSignedInUser()
         {
@@ -40,6 +47,31 @@ namespace LMSWebApplication.Tests
                 Assert.Equal(user, saved.CreatedBy);
                 Assert.NotNull(saved.EntryDate);
             }
+        }
+
+        [Fact]
+        public void StudentCreateNumbersStudentsInTheirClassAndRefusesASameDayDuplicate()
+        {
+            string user = Guid.NewGuid().ToString();
+            SignedIn(user).CreateInstitute(Institute(user));
+            int instituteId;
+            using (lmsdbEntities lmsDB = new lmsdbEntities())
+            {
+                instituteId = lmsDB.tblinstitutes.Single(x => x.CreatedBy == user).InstituteID;
+            }
+            InstituteController controller = SignedIn(user);
+            controller.StudentCreate(Student("Ann", 1));
+            ViewResult result = (ViewResult)controller.StudentCreate(Student("Ben", 1));
+
+            List<tblstudent> list = ((StudentVM)result.Model).Studentlist.OrderBy(x => x.StudentID).ToList();
+            string prefix = DateTime.Now.ToString("yy") + "-Kandy-" + instituteId + "-1-";
+            Assert.Equal(new int?[] { 1001, 1002 }, list.Select(x => x.RollNo));
+            Assert.Equal(new[] { prefix + "1001", prefix + "1002" }, list.Select(x => x.StudentNo));
+            Assert.Equal(2, result.ViewData["TotalData"]);
+
+            result = (ViewResult)controller.StudentCreate(Student("Ann", 1));
+            Assert.False(controller.ModelState.IsValid);
+            Assert.Equal(2, result.ViewData["TotalData"]);
         }
     }
 }
