@@ -54,17 +54,12 @@ namespace LMSWebApplication.Tests
         {
             string user = Guid.NewGuid().ToString();
             SignedIn(user).CreateInstitute(Institute(user));
-            int instituteId;
-            using (lmsdbEntities lmsDB = new lmsdbEntities())
-            {
-                instituteId = lmsDB.tblinstitutes.Single(x => x.CreatedBy == user).InstituteID;
-            }
             InstituteController controller = SignedIn(user);
             controller.StudentCreate(Student("Ann", 1));
             ViewResult result = (ViewResult)controller.StudentCreate(Student("Ben", 1));
 
             List<tblstudent> list = ((StudentVM)result.Model).Studentlist.OrderBy(x => x.StudentID).ToList();
-            string prefix = DateTime.Now.ToString("yy") + "-Kandy-" + instituteId + "-1-";
+            string prefix = DateTime.Now.ToString("yy") + "-Kandy-" + list[0].InstituteID + "-1-";
             Assert.Equal(new int?[] { 1001, 1002 }, list.Select(x => x.RollNo));
             Assert.Equal(new[] { prefix + "1001", prefix + "1002" }, list.Select(x => x.StudentNo));
             Assert.Equal(2, result.ViewData["TotalData"]);
@@ -72,6 +67,34 @@ namespace LMSWebApplication.Tests
             result = (ViewResult)controller.StudentCreate(Student("Ann", 1));
             Assert.False(controller.ModelState.IsValid);
             Assert.Equal(2, result.ViewData["TotalData"]);
+        }
+
+        [Fact]
+        public void EditToAnotherClassTakesItsNextRollNumberAndKeepsTheRest()
+        {
+            string user = Guid.NewGuid().ToString();
+            SignedIn(user).CreateInstitute(Institute(user));
+            SignedIn(user).StudentCreate(Student("Ann", 1));
+            SignedIn(user).StudentCreate(Student("Cid", 2));
+            tblstudent ann;
+            using (lmsdbEntities lmsDB = new lmsdbEntities())
+            {
+                ann = lmsDB.tblstudents.Single(x => x.CreatedBy == user && x.StudentName == "Ann");
+            }
+            tblstudent posted = new tblstudent { StudentID = ann.StudentID, InstituteID = ann.InstituteID, CreatedBy = user, EntryDate = ann.EntryDate, StudentName = "Ann", Class_Id = 2, Grade_Id = 2 };
+
+            SignedIn(user).Edit(posted, ann.StudentID);
+
+            using (lmsdbEntities lmsDB = new lmsdbEntities())
+            {
+                tblstudent saved = lmsDB.tblstudents.Single(x => x.StudentID == ann.StudentID);
+                Assert.Equal(1002, saved.RollNo);
+                Assert.Equal(DateTime.Now.ToString("yy") + "-Kandy-" + ann.InstituteID + "-2-1002", saved.StudentNo);
+                Assert.Equal(ann.InstituteID, saved.InstituteID);
+                Assert.Equal(user, saved.CreatedBy);
+                Assert.Equal(ann.EntryDate, saved.EntryDate);
+                Assert.Equal(user, saved.LastEdityBy);
+            }
         }
     }
 }
