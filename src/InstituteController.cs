@@ -30,6 +30,10 @@ namespace LMSWebApplication.Controllers
                 {
                     AddNewInstitute(institute);
                 }
+                if (!ModelState.IsValid)
+                {
+                    return View(institute);
+                }
                 return RedirectToAction("StudentCreate","Institute");
             }
         }
@@ -63,6 +67,10 @@ namespace LMSWebApplication.Controllers
             {
                 
                 tblinstitute insinfo = lmsDB.tblinstitutes.Where(x => x.CreatedBy == User.Identity.Name).FirstOrDefault();
+                if (insinfo == null)
+                {
+                    return RedirectToAction("CreateInstitute");
+                }
                 int InstituteIDNo= insinfo.InstituteID;
                 List<tblstudent> studentlist = lmsDB.tblstudents.Where(x => x.InstituteID== InstituteIDNo).ToList();
                 ViewData["TotalData"] = studentlist.Count();
@@ -97,12 +105,21 @@ namespace LMSWebApplication.Controllers
             using (lmsdbEntities lmsDB = new lmsdbEntities())
             {
                 tblinstitute insinfo = lmsDB.tblinstitutes.Where(x => x.CreatedBy == User.Identity.Name).FirstOrDefault();
+                if (insinfo == null)
+                {
+                    return RedirectToAction("CreateInstitute");
+                }
                 int InstituteIDNo = insinfo.InstituteID;
                 List<tblstudent> studentlist = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo).ToList();
                 ViewData["TotalData"] = studentlist.Count();
 
                 StudentVM studentListVM=new StudentVM();
+                studentListVM.student = new tblstudent();
                 studentListVM.Studentlist = studentlist;
+                studentListVM.Gradelist = lmsDB.tblgrades.ToList();
+                studentListVM.ClassList = lmsDB.tblclasses.ToList();
+                ViewBag.Grade = new SelectList(studentListVM.Gradelist, "GradeId", "GradeName");
+                ViewBag.Class = new SelectList(studentListVM.ClassList, "ClassId", "ClassName");
 
                 return View(studentListVM);
             }
@@ -119,6 +136,10 @@ namespace LMSWebApplication.Controllers
                 ViewBag.Class = new SelectList(classlist.ToList(), "ClassId", "ClassName");
 
                 tblinstitute insinfo = lmsDB.tblinstitutes.Where(x => x.CreatedBy == User.Identity.Name).FirstOrDefault();
+                if (insinfo == null)
+                {
+                    return;
+                }
                 int InstituteIDNo = insinfo.InstituteID;
                 DateTime entrydate = DateTime.Now.Date;
 
@@ -177,7 +198,11 @@ namespace LMSWebApplication.Controllers
         {
             using (lmsdbEntities lmsDB = new lmsdbEntities())
             {
-                tblstudent student = lmsDB.tblstudents.Where(x => x.StudentID == id).FirstOrDefault();
+                tblstudent student = lmsDB.tblstudents.Where(x => x.StudentID == id && lmsDB.tblinstitutes.Any(i => i.InstituteID == x.InstituteID && i.CreatedBy == User.Identity.Name)).FirstOrDefault();
+                if (student == null)
+                {
+                    return HttpNotFound();
+                }
 
                 List<tblgrade> gradelist = lmsDB.tblgrades.ToList();
                 ViewBag.Grade = new SelectList(gradelist.ToList(), "GradeId", "GradeName");
@@ -215,12 +240,20 @@ namespace LMSWebApplication.Controllers
                 tblgrade gradeNameEdit = lmsDB.tblgrades.Where(x => x.GradeId == GradeEdit).FirstOrDefault();
 
                 tblinstitute insinfo = lmsDB.tblinstitutes.Where(x => x.CreatedBy == User.Identity.Name).FirstOrDefault();
+                if (insinfo == null)
+                {
+                    return RedirectToAction("CreateInstitute");
+                }
                 int InstituteIDNo = insinfo.InstituteID;
                 string dist = insinfo.District;
                 string year = DateTime.Now.Year.ToString();
                 string yy = year.Substring(year.Length - 2,2);
 
-                tblstudent studenttbl = lmsDB.tblstudents.Where(x => x.StudentID == id).FirstOrDefault();
+                tblstudent studenttbl = lmsDB.tblstudents.Where(x => x.StudentID == id && x.InstituteID == InstituteIDNo).FirstOrDefault();
+                if (studenttbl == null)
+                {
+                    return HttpNotFound();
+                }
                 int? CurrentRollNo = studenttbl.RollNo;
 
                 if (studenttbl.Class_Id != student.Class_Id)

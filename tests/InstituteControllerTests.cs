@@ -38,8 +38,10 @@ namespace LMSWebApplication.Tests
         {
             string user = Guid.NewGuid().ToString();
             ActionResult result = SignedIn(user).CreateInstitute(Institute(user));
-            SignedIn(user).CreateInstitute(Institute(user));
+            InstituteController again = SignedIn(user);
 
+            Assert.IsType<ViewResult>(again.CreateInstitute(Institute(user)));
+            Assert.False(again.ModelState.IsValid);
             Assert.Equal("StudentCreate", ((RedirectToRouteResult)result).RouteValues["action"]);
             using (lmsdbEntities lmsDB = new lmsdbEntities())
             {
@@ -67,6 +69,15 @@ namespace LMSWebApplication.Tests
             result = (ViewResult)controller.StudentCreate(Student("Ann", 1));
             Assert.False(controller.ModelState.IsValid);
             Assert.Equal(2, result.ViewData["TotalData"]);
+
+            controller = SignedIn(user);
+            controller.ModelState.AddModelError("student.Class_Id", "invalid");
+            result = (ViewResult)controller.StudentCreate(Student("Cid", 1));
+            Assert.NotNull(result.ViewData["Class"]);
+
+            InstituteController nobody = SignedIn(Guid.NewGuid().ToString());
+            Assert.IsType<RedirectToRouteResult>(nobody.StudentCreate());
+            Assert.IsType<RedirectToRouteResult>(nobody.StudentCreate(Student("Ann", 1)));
         }
 
         [Fact]
@@ -82,7 +93,13 @@ namespace LMSWebApplication.Tests
                 ann = lmsDB.tblstudents.Single(x => x.CreatedBy == user && x.StudentName == "Ann");
             }
             tblstudent posted = new tblstudent { StudentID = ann.StudentID, InstituteID = ann.InstituteID, CreatedBy = user, EntryDate = ann.EntryDate, StudentName = "Ann", Class_Id = 2, Grade_Id = 2 };
+            string other = Guid.NewGuid().ToString();
+            SignedIn(other).CreateInstitute(Institute(other));
 
+            Assert.IsType<RedirectToRouteResult>(SignedIn(Guid.NewGuid().ToString()).Edit(posted, ann.StudentID));
+            Assert.IsType<HttpNotFoundResult>(SignedIn(other).Edit(ann.StudentID));
+            Assert.IsType<HttpNotFoundResult>(SignedIn(other).Edit(posted, ann.StudentID));
+            Assert.IsType<ViewResult>(SignedIn(user).Edit(ann.StudentID));
             SignedIn(user).Edit(posted, ann.StudentID);
 
             using (lmsdbEntities lmsDB = new lmsdbEntities())
