@@ -24,18 +24,15 @@ namespace LMSWebApplication.Controllers
         [ValidateAntiForgeryToken]
         public ActionResult CreateInstitute(tblinstitute institute)
         {
-            using (lmsdbEntities lMSEntities = new lmsdbEntities())
+            if (ModelState.IsValid)
             {
-                if (ModelState.IsValid)
-                {
-                    AddNewInstitute(institute);
-                }
-                if (!ModelState.IsValid)
-                {
-                    return View(institute);
-                }
-                return RedirectToAction("StudentCreate","Institute");
+                AddNewInstitute(institute);
             }
+            if (!ModelState.IsValid)
+            {
+                return View(institute);
+            }
+            return RedirectToAction("StudentCreate","Institute");
         }
 
         private void AddNewInstitute(tblinstitute institute)
@@ -149,7 +146,7 @@ namespace LMSWebApplication.Controllers
                     return;
                 }
 
-                int? RollNO1 = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == studenttbl.Class_Id).Select(x => (int?)x.RollNo).Max() + 1;
+                int? RollNO1 = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == studenttbl.Class_Id).Select(x => x.RollNo).Max() + 1;
                 if (RollNO1==null)
                 {
                     RollNO1 = 1001;
@@ -261,7 +258,7 @@ namespace LMSWebApplication.Controllers
                     tblstudent studenttbl2 = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == student.Class_Id && x.RollNo==CurrentRollNo).FirstOrDefault();
                     if (studenttbl2==null)
                     {
-                        int? RollNO1 = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == student.Class_Id).Select(x => (int?)x.RollNo).Max() + 1;
+                        int? RollNO1 = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == student.Class_Id).Select(x => x.RollNo).Max() + 1;
                         if (RollNO1 == null)
                         {
                             RollNO1 = 1001;
