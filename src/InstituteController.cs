@@ -146,14 +146,14 @@ namespace LMSWebApplication.Controllers
                     return;
                 }
 
-                int? RollNO1 = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == studenttbl.Class_Id).Select(x => x.RollNo).Max() + 1;
-                if (RollNO1==null)
+                int? NextRollNo = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == studenttbl.Class_Id).Select(x => x.RollNo).Max() + 1;
+                if (NextRollNo==null)
                 {
-                    RollNO1 = 1001;
+                    NextRollNo = 1001;
                 }
                 else
                 {
-                    RollNO1 = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == studenttbl.Class_Id).Select(x => x.RollNo).Max() + 1;
+                    NextRollNo = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == studenttbl.Class_Id).Select(x => x.RollNo).Max() + 1;
                 }
 
                 //gt clsName and gradeName
@@ -168,10 +168,10 @@ namespace LMSWebApplication.Controllers
                 string dist = insinfo.District;
                 string year = DateTime.Now.Year.ToString();
                 string yy = year.Substring(year.Length - 2, 2);
-                string StudentNo = yy + "-" + dist + "-" + InstituteIDNo + "-" + ClassNo + "-" + RollNO1 ;
+                string StudentNo = yy + "-" + dist + "-" + InstituteIDNo + "-" + ClassNo + "-" + NextRollNo ;
 
 
-                studenttbl.RollNo = RollNO1;
+                studenttbl.RollNo = NextRollNo;
                 studenttbl.CreatedBy = User.Identity.Name;
                 studenttbl.InstituteID=InstituteIDNo;
                 studenttbl.EntryDate=DateTime.Now;
@@ -258,21 +258,21 @@ namespace LMSWebApplication.Controllers
                     tblstudent studenttbl2 = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == student.Class_Id && x.RollNo==CurrentRollNo).FirstOrDefault();
                     if (studenttbl2==null)
                     {
-                        int? RollNO1 = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == student.Class_Id).Select(x => x.RollNo).Max() + 1;
-                        if (RollNO1 == null)
+                        int? NextRollNo = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == student.Class_Id).Select(x => x.RollNo).Max() + 1;
+                        if (NextRollNo == null)
                         {
-                            RollNO1 = 1001;
+                            NextRollNo = 1001;
                         }
                         else
                         {
-                            RollNO1 = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == student.Class_Id).Select(x => x.RollNo).Max() + 1;
+                            NextRollNo = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == student.Class_Id).Select(x => x.RollNo).Max() + 1;
                         }
-                        CurrentRollNo=RollNO1;
+                        CurrentRollNo=NextRollNo;
                     }
                     else
                     {
-                        int? RollNO1 = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == student.Class_Id).Select(x => x.RollNo).Max() + 1;
-                        CurrentRollNo = RollNO1;
+                        int? NextRollNo = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == student.Class_Id).Select(x => x.RollNo).Max() + 1;
+                        CurrentRollNo = NextRollNo;
                     }
                 }
 
