@@ -255,8 +255,8 @@ namespace LMSWebApplication.Controllers
 
                 if (studenttbl.Class_Id != student.Class_Id)
                 {
-                    tblstudent studenttbl2 = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == student.Class_Id && x.RollNo==CurrentRollNo).FirstOrDefault();
-                    if (studenttbl2==null)
+                    tblstudent studentWithRollNo = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == student.Class_Id && x.RollNo==CurrentRollNo).FirstOrDefault();
+                    if (studentWithRollNo==null)
                     {
                         int? NextRollNo = lmsDB.tblstudents.Where(x => x.InstituteID == InstituteIDNo && x.Class_Id == student.Class_Id).Select(x => x.RollNo).Max() + 1;
                         if (NextRollNo == null)
